@@ -186,7 +186,7 @@ namespace UnityEngine
         public Vector3 position
         {
             get => parent == null ? localPosition : parent.position + parent.rotation * Scale(parent.lossyScale, localPosition, false);
-            set => localPosition = parent == null ? value : Scale(Quaternion.Inverse(parent.rotation) * (value - parent.position), parent.lossyScale, true);
+            set => localPosition = parent == null ? value : Scale(parent.lossyScale, Quaternion.Inverse(parent.rotation) * (value - parent.position), true);
         }
 
         public Quaternion rotation

@@ -25,7 +25,7 @@ namespace UnityEngine
         public static void Clear()
         {
             foreach (GameObject go in scene)
-                go.destroyed = true;
+                Kill(go);
             scene.Clear();
             doomed.Clear();
             touching.Clear();
