@@ -127,8 +127,12 @@ public class GameplayController : MonoBehaviour
 
     public void DoContinue()
     {
+        // The knife put away no longer collides, so that it cannot knock the restored one.
         if (currentKnife != thrownKnife)
+        {
+            currentKnife.thisCollider.enabled = false;
             currentKnife.CancelActive();
+        }
         thrownKnife.Restore();
         currentKnife = thrownKnife;
         availableKnife++;
