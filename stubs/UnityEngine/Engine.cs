@@ -122,7 +122,7 @@ namespace UnityEngine
 
         // One fixed step: bodies that are not kinematic gain gravity and move by their velocity;
         // then each new contact sends OnTriggerEnter2D to both sides, the moving body's side first,
-        // the deepest contacts, reached first, before the others.
+        // the contacts that the moving body reached first before the others.
         static void Step()
         {
             float dt = Time.fixedDeltaTime;
@@ -137,29 +137,37 @@ namespace UnityEngine
             }
             List<Collider2D> colliders = Components<Collider2D>().Where(c => c.enabled && Reach(c) > 0).ToList();
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
-            List<(Collider2D a, Collider2D b, double depth)> fresh = new List<(Collider2D, Collider2D, double)>();
+            List<(Collider2D a, Collider2D b, double entry)> fresh = new List<(Collider2D, Collider2D, double)>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
                     Vector3 gap = a.transform.position - b.transform.position;
-                    double depth = Reach(a) + Reach(b) - Math.Sqrt(gap.x * gap.x + gap.y * gap.y);
-                    if (depth <= 0)
+                    if (Math.Sqrt(gap.x * gap.x + gap.y * gap.y) >= Reach(a) + Reach(b))
                         continue;
                     now.Add((a, b));
                     if (!touching.Contains((a, b)))
-                        fresh.Add(!Moving(a) && Moving(b) ? (b, a, depth) : (a, b, depth));
+                        fresh.Add(!Moving(a) && Moving(b) ? (b, a, Entry(b, a)) : (a, b, Entry(a, b)));
                 }
             }
             touching = now;
-            foreach (var (a, b, depth) in fresh.OrderByDescending(f => f.depth))
+            foreach (var (a, b, entry) in fresh.OrderByDescending(f => f.entry))
             {
                 if (!a.enabled || !b.enabled)
                     continue;
                 SendMessage(a.gameObject, "OnTriggerEnter2D", b);
                 SendMessage(b.gameObject, "OnTriggerEnter2D", a);
             }
+        }
+
+        // How far back along a's path the contact began: the farther, the sooner it was reached.
+        static double Entry(Collider2D a, Collider2D b)
+        {
+            Vector3 gap = a.transform.position - b.transform.position;
+            Vector3 path = ((Vector3)(a.GetComponent<Rigidbody2D>()?.velocity ?? Vector2.zero)).normalized;
+            double along = gap.x * path.x + gap.y * path.y, reach = Reach(a) + Reach(b);
+            return along + Math.Sqrt(along * along - gap.x * gap.x - gap.y * gap.y + reach * reach);
         }
 
         static float Reach(Collider2D c) => c.radius * Math.Abs(c.transform.lossyScale.x);
