@@ -3,6 +3,7 @@
 // After each command but wait a tenth of a second passes; then one line shows the screen.
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 Scene scene = Scene.Build();
@@ -34,9 +35,7 @@ static bool Shown(Component c) => c.transform.localScale.x > 0;
 string Screen()
 {
     string screen = ui.gameplayCanvas.alpha > ui.menuCanvas.alpha ? "[gameplay]" : "[menu]";
-    screen += $" {ui.stageIdentifier.text} | score {ui.scoreTxt.text} | knives ";
-    foreach (Transform icon in ui.knifePlaceUITransformFilled)
-        screen += Shown(icon) ? "|" : "";
+    screen += $" {ui.stageIdentifier.text} | score {ui.scoreTxt.text} | knives {new string('|', ui.knifeFilledPlaces.Count(icon => icon != null))}";
     if (Shown(ui.senjataPakEko))
         screen += $" | {ui.senjataPakEko.text}";
     if (Shown(ui.masukPakEkoTxt))
