@@ -90,18 +90,18 @@ public class UIController : MonoBehaviour
 
 
     /// <summary>
-    /// Clears through the tracking lists instead of the parent transforms, then puts
-    /// customKnifeSprite on both rows.
+    /// Clears through the parent transforms, so icons that DecreaseKnifeUI took off the list go
+    /// too, then puts customKnifeSprite on both rows.
     /// </summary>
     public void GenerateKnife(int knifeCount, Sprite customKnifeSprite)
     {
-        foreach (var item in knifePlaces)
+        foreach (Transform item in knifePlaceUITransform)
         {
-            Destroy(item);
+            Destroy(item.gameObject);
         }
-        foreach (var item in knifeFilledPlaces)
+        foreach (Transform item in knifePlaceUITransformFilled)
         {
-            Destroy(item);
+            Destroy(item.gameObject);
         }
 
         knifePlaces = new List<GameObject>();

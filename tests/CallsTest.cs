@@ -119,6 +119,10 @@ public class CallsTest : SceneTest
         for (int i = 0; i < 4; i++)
             ui.DecreaseKnifeUI();
         Assert.Empty(ui.knifeFilledPlaces);
+        // The icons taken off the list go with the old row too.
+        ui.GenerateKnife(3, sprite);
+        Engine.Run(0.1f);
+        Assert.Equal(3, ui.knifePlaceUITransformFilled.childCount);
     }
 
     [Fact]
