@@ -52,10 +52,12 @@ public class SharpObject : MonoBehaviour
     public void Init(Vector3 appearPos)
     {
         PlaySound(knifeSounds.shing);
-        // Starts transparent, 0.15 left of appearPos, and slides into place while it scales in.
+        // Starts transparent, 0.15 left of appearPos, and fades in and slides into place while it
+        // scales in.
         graphic.color = new Color(1,1,1,0);
         transform.position = new Vector3(appearPos.x-0.15f, appearPos.y, appearPos.z);
         LeanTween.moveX(this.gameObject, transform.position.x + 0.15f, 0.15f).setIgnoreTimeScale(true);
+        LeanTween.alpha(graphic.gameObject, 1f, 0.15f).setIgnoreTimeScale(true);
         LeanTween.scale(this.gameObject, Vector3.one, 0.15f).setEase(LeanTweenType.easeOutBack).setIgnoreTimeScale(true).setOnComplete(() =>
         {
             throwable = true;
@@ -79,6 +81,7 @@ public class SharpObject : MonoBehaviour
         graphic.color = new Color(1,1,1,0);
         transform.position = new Vector3(appearPos.x-0.15f, appearPos.y, appearPos.z);
         LeanTween.moveX(this.gameObject, transform.position.x + 0.15f, 0.15f).setIgnoreTimeScale(true);
+        LeanTween.alpha(graphic.gameObject, 1f, 0.15f).setIgnoreTimeScale(true);
         LeanTween.scale(this.gameObject, Vector3.one, 0.15f).setEase(LeanTweenType.easeOutBack).setIgnoreTimeScale(true).setOnComplete(() =>
         {
             throwable =true;

@@ -143,7 +143,11 @@ public class CallsTest : SceneTest
         Engine.Run(0.2f);
         Assert.Equal(1, appearing.transform.position.x, 3);
         Assert.Equal(Vector3.one, appearing.transform.localScale);
+        Assert.Equal(1, appearing.graphic.color.a);
         Assert.True(appearing.throwable);
+        appearing.Init(new Sprite(), new Vector3(1, 1, 0));
+        Engine.Run(0.2f);
+        Assert.Equal(1, appearing.graphic.color.a);
 
         Sprite sprite = new Sprite();
         appearing.Init(sprite);
