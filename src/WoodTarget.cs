@@ -29,6 +29,7 @@ public class WoodTarget : MonoBehaviour
     public SpriteRenderer thisSr;
     public Collider2D thisCollider;
     public int flashID = -1;
+    public int spinID = -1;
     public List<GameObject> remnant;
     public List<Rigidbody2D> attachedKnives;
     public ParticleSystem hitParticle;
@@ -53,8 +54,8 @@ public class WoodTarget : MonoBehaviour
         {
             // Ping-pongs rotateSpeed between about +(speed+0.25..0.75) and -(speed+0.25..0.75)
             // over timeTook. The spin slows, reverses and returns, replacing the speed picked
-            // above.
-            LeanTween.value(speed +Random.Range(gradualSpinMultipliers[0], gradualSpinMultipliers[1]),
+            // above. The loop never ends by itself, so OnDestroy cancels it.
+            spinID = LeanTween.value(speed +Random.Range(gradualSpinMultipliers[0], gradualSpinMultipliers[1]),
             speed*-1 - Random.Range(gradualSpinMultipliers[0], gradualSpinMultipliers[1]),
             timeTook)
             .setEase(animationType)
@@ -62,12 +63,17 @@ public class WoodTarget : MonoBehaviour
             .setOnUpdate((f) =>
             {
                 rotateSpeed = f;
-            });
+            }).uniqueId;
         }
     }
     void Update()
     {
         
+    }
+
+    private void OnDestroy()
+    {
+        LeanTween.cancel(spinID);
     }
 
     private void FixedUpdate() 

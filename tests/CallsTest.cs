@@ -176,6 +176,13 @@ public class CallsTest : SceneTest
         Assert.InRange(speeds[2], 1.1f, 1.75f);
         Assert.InRange(speeds[62], -1.75f, -1.1f);
         Assert.InRange(speeds[122], 1.1f, 1.75f);
+        // Once the target is destroyed, its spin no longer changes.
+        WoodTarget destroyed = Target;
+        s.gameplay.BackToMenu();
+        Engine.Run(0.1f);
+        float last = destroyed.rotateSpeed;
+        Engine.Run(0.2f);
+        Assert.Equal(last, destroyed.rotateSpeed);
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // A plain stand-in for the Unity engine's player loop, for the host's part: it sends the messages
-// Unity sends (Awake, Start, FixedUpdate, Update, OnTriggerEnter2D), moves 2D bodies, finds
-// trigger contacts between circle colliders and fires animation events. Not the engine.
+// Unity sends (Awake, Start, FixedUpdate, Update, OnTriggerEnter2D, OnDestroy), moves 2D bodies,
+// finds trigger contacts between circle colliders and fires animation events. Not the engine.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,6 +77,8 @@ namespace UnityEngine
 
         static void Kill(GameObject go)
         {
+            foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().Where(b => b.awoken))
+                Send(b, "OnDestroy");
             go.destroyed = true;
             foreach (Component c in go.components)
                 c.destroyed = true;
