@@ -43,7 +43,7 @@ public enum rewardType
 }
 #endregion
 
-#region knI
+#region Knife IDs
 public enum knifeIDs
 {
     none = -1
