@@ -19,10 +19,9 @@ public class RunningText : MonoBehaviour
         // Picks one entry at random on each pass, so the same text can run twice in a row.
         int RandomNumb = Random.Range(0, runningTexts.Count);
 
-        float limit = -14;
         // The text travels one-sixth of its own width further than that width, so a 600-wide text
         // stops at -700.
-        limit = (runningTexts[RandomNumb].GetComponent<RectTransform>().sizeDelta.x / 6 * 7) * -1;
+        float limit = (runningTexts[RandomNumb].GetComponent<RectTransform>().sizeDelta.x / 6 * 7) * -1;
         runningID = LeanTween.moveLocalX(runningTexts[RandomNumb], limit, 8).setOnComplete(() =>
         {
             runningTexts[RandomNumb].transform.localPosition = new Vector3(4,0,0);

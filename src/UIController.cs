@@ -80,7 +80,6 @@ public class UIController : MonoBehaviour
 
             ins.GetComponent<Image>().color = Color.black;
             knifePlaces.Add(ins);
-            ins = null;
             ins = Instantiate(knifePrefab, knifePlaceUITransformFilled);
 
             ins.GetComponent<Image>().color = Color.white;
@@ -112,7 +111,6 @@ public class UIController : MonoBehaviour
             ins.GetComponent<Image>().sprite = customKnifeSprite;
             ins.GetComponent<Image>().color = Color.black;
             knifePlaces.Add(ins);
-            ins = null;
             ins = Instantiate(knifePrefab, knifePlaceUITransformFilled);
             ins.GetComponent<Image>().sprite = customKnifeSprite;
             ins.GetComponent<Image>().color = Color.white;
