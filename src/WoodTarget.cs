@@ -133,31 +133,31 @@ public class WoodTarget : MonoBehaviour
         thisCollider.enabled = false;
         GetComponent<AudioSource>().Play();
 
-        foreach(GameObject reme in remnant)
+        foreach(GameObject piece in remnant)
         {
-            reme.SetActive(true);
+            piece.SetActive(true);
             // Unparented so each piece moves on its own physics rather than with the spinning
             // target. Each piece is destroyed after 2 s.
-            reme.transform.parent = null;
-            LeanTween.alpha(reme.gameObject, 0f, 1.25f);
-            reme.GetComponent<Rigidbody2D>().AddForce(new Vector2(Random.Range(-100f, 100f), Random.Range(300f,200f)));
+            piece.transform.parent = null;
+            LeanTween.alpha(piece, 0f, 1.25f);
+            piece.GetComponent<Rigidbody2D>().AddForce(new Vector2(Random.Range(-100f, 100f), Random.Range(300f,200f)));
             // The int Range gives -1, 0 or 1, so some pieces get no spin.
-            reme.GetComponent<Rigidbody2D>().angularVelocity = Random.Range(240f,120f) *  Random.Range(-1,2);
-            Destroy(reme, 2f);
+            piece.GetComponent<Rigidbody2D>().angularVelocity = Random.Range(240f,120f) *  Random.Range(-1,2);
+            Destroy(piece, 2f);
         }
 
-        foreach(Rigidbody2D ksh in attachedKnives)
+        foreach(Rigidbody2D knife in attachedKnives)
         {
             // For the fade to reach it, each knife's sprite must be the first child of its first
             // child.
-            LeanTween.alpha(ksh.transform.GetChild(0).GetChild(0).gameObject, 0f, 1.25f);
-            ksh.GetComponent<Collider2D>().enabled = false;
-            ksh.isKinematic = false;
-            ksh.transform.parent = null;
-            ksh.gravityScale = 1f;
-            ksh.AddForce(new Vector2(Random.Range(-100f,100f), Random.Range(300f,200f)));
-            ksh.angularVelocity = Random.Range(240f,120f) *  randomList[Random.Range(0,randomList.Count)];
-            Destroy(ksh.gameObject, 2f);
+            LeanTween.alpha(knife.transform.GetChild(0).GetChild(0).gameObject, 0f, 1.25f);
+            knife.GetComponent<Collider2D>().enabled = false;
+            knife.isKinematic = false;
+            knife.transform.parent = null;
+            knife.gravityScale = 1f;
+            knife.AddForce(new Vector2(Random.Range(-100f,100f), Random.Range(300f,200f)));
+            knife.angularVelocity = Random.Range(240f,120f) *  randomList[Random.Range(0,randomList.Count)];
+            Destroy(knife.gameObject, 2f);
         }
         Destroy(transform.parent.parent.gameObject, 2f);
 
