@@ -221,7 +221,7 @@ public class SharpObject : MonoBehaviour
     {
         thisSource.Stop();
         // The clip index is the knifeSounds value, so clips must follow that enum's order.
-        thisSource.clip = clips[((int)sound)];
+        thisSource.clip = clips[(int)sound];
         thisSource.Play();
     }
 }
