@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The callable jobs J9 to J14, called on the scene's objects.
+// The callable jobs, called on the scene's objects.
 public class CallsTest : SceneTest
 {
     int rewarded, failed;

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The game's jobs J1 to J8, played through the scene as a player plays them.
+// The game's jobs, played through the scene as a player plays them.
 public class GameTest : SceneTest
 {
     SharpObject Knife(int i) => s.gameplay.summonedKnives[i].GetComponent<SharpObject>();
